@@ -1,0 +1,7 @@
+namespace Solroren.Content.Components.BlockList;
+
+public class BlockListViewModel
+{
+    public List<BlockListItemModel>? Items { get; set; }
+
+}

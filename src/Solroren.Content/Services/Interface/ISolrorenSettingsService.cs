@@ -1,0 +1,9 @@
+using Solroren.Content.Models.AppSettings;
+
+namespace Solroren.Content.Services
+{
+    public interface ISolrorenSettingsService
+    {
+       Settings? GetAppSettings();
+    }
+}

@@ -5,7 +5,6 @@ using Umbraco.Cms.Core.Models.PublishedContent;
 using Umbraco.Cms.Core.Routing;
 using Umbraco.Cms.Core.Services;
 using Umbraco.Cms.Core.Web;
-using Umbraco.Cms.Web.Website.Models;
 using Umbraco.Extensions;
 
 namespace Solroren.Content.ContentFinders;

@@ -46,7 +46,7 @@ public static class PartialSectionHtmlExtension
         {
             var item = key.ToString();
 
-            if (item != null && item.StartsWith($"_solroren_partial_section_{name}"))
+            if (item != null && item.StartsWith($"_solroren_partial_section_{name}_"))
             {
                 if (htmlHelper.ViewContext.HttpContext.Items[key] is Func<object, HelperResult> template)
                 {

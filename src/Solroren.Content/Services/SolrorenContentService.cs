@@ -111,7 +111,7 @@ public class SolrorenContentService : ISolrorenContentService
         {
             var home = GetHomeFromCurrentPage();
             if (home != null)
-                return home.AsGuid();
+                return home.Key;
 
             using var scope = _scopeProvider.CreateScope();
             using var context = _umbracoContext.EnsureUmbracoContext();
@@ -119,7 +119,7 @@ public class SolrorenContentService : ISolrorenContentService
             var homeGuid = Guid.Empty;
 
             if (context.UmbracoContext.PublishedRequest?.Domain != null)
-                return context.UmbracoContext.PublishedRequest.Domain.AsGuid();
+                return context.UmbracoContext.Content?.GetById(context.UmbracoContext.PublishedRequest.Domain.ContentId)?.Key ?? Guid.Empty;
 
             var host = _httpContextAccessor.HttpContext?.Request.Host.ToString().ToLowerInvariant();
             var path = _httpContextAccessor.HttpContext?.Request.Path.ToString().ToLowerInvariant();
@@ -148,7 +148,7 @@ public class SolrorenContentService : ISolrorenContentService
             {
                 var matchingDomain = urlDomains.OrderByDescending(d => d.Rank).FirstOrDefault();
                 if (matchingDomain != null)
-                    homeGuid = matchingDomain.AsGuid();
+                    homeGuid = context.UmbracoContext.Content?.GetById(matchingDomain.Id)?.Key ?? Guid.Empty;
             }
 
             return homeGuid;

@@ -29,6 +29,7 @@ var typeFinder = new TypeFinder(NullLogger<TypeFinder>.Instance, new DefaultUmbr
 var umbraco = new UmbracoBuilder(builder.Services, builder.Configuration, new TypeLoader(typeFinder, NullLogger<TypeLoader>.Instance));
 
 var content = new ExampleContent();
+// The host's pieces that are not served: the stand-ins in stubs/, and Core's own classes where it has them.
 umbraco.Services.AddUnique(sp => new AppCaches(new ObjectCacheAppCache(), new HttpContextRequestAppCache(sp.GetRequiredService<IHttpContextAccessor>()), new IsolatedCaches(_ => new ObjectCacheAppCache())));
 umbraco.Services.AddUnique<IVariationContextAccessor, HybridVariationContextAccessor>();
 umbraco.Services.AddUnique<IPublishedValueFallback, NoopPublishedValueFallback>();
@@ -41,6 +42,7 @@ umbraco.Services.AddUnique<IPublishedUrlProvider, PublishedUrlProvider>();
 umbraco.Services.AddUnique<IScopeProvider, ScopeProvider>();
 umbraco.Services.AddUnique<IServerMessenger, LocalServerMessenger>();
 umbraco.Services.AddUnique<IJsonSerializer, SystemTextJsonSerializer>();
+// No database: the refreshers only clear the id/key map's cache, which needs no scope or repository.
 umbraco.Services.AddUnique<IIdKeyMap>(_ => new IdKeyMap(null!, null!));
 umbraco.Services.AddScoped<INonceService, NonceService>();
 // Only the published snapshot's refreshers and no webhooks: the rest need Umbraco's repositories.

@@ -18,7 +18,7 @@ namespace Solroren.Content.Services
         {
             if (_appSettings == null)
             {
-                _appSettings = _configuration.GetSection("Solroren").Get<Settings>();
+                _appSettings = _configuration.GetSection(Settings.SectionName).Get<Settings>();
             }
 
             return _appSettings;

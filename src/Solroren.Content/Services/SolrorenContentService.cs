@@ -11,17 +11,17 @@ namespace Solroren.Content.Services;
 
 public class SolrorenContentService : ISolrorenContentService
 {
-    private readonly IUmbracoContextFactory _umbracoContext;
+    private readonly IUmbracoContextFactory _umbracoContextFactory;
     private readonly IHttpContextAccessor _httpContextAccessor;
     private readonly IScopeProvider _scopeProvider;
     private readonly IDomainService _domainService;
     private readonly IVariationContextAccessor _variationContextAccessor;
     private readonly ISolrorenCacheService _cacheService;
 
-    public SolrorenContentService(IVariationContextAccessor variationContextAccessor, IHttpContextAccessor httpContextAccessor, IUmbracoContextFactory umbracoContext, IDomainService domainService, IScopeProvider scopeProvider, ISolrorenCacheService cacheService)
+    public SolrorenContentService(IVariationContextAccessor variationContextAccessor, IHttpContextAccessor httpContextAccessor, IUmbracoContextFactory umbracoContextFactory, IDomainService domainService, IScopeProvider scopeProvider, ISolrorenCacheService cacheService)
     {
         _httpContextAccessor = httpContextAccessor;
-        _umbracoContext = umbracoContext;
+        _umbracoContextFactory = umbracoContextFactory;
         _scopeProvider = scopeProvider;
         _cacheService = cacheService;
         _domainService = domainService;
@@ -37,7 +37,7 @@ public class SolrorenContentService : ISolrorenContentService
                 return home.Id;
 
             using var scope = _scopeProvider.CreateScope();
-            using var context = _umbracoContext.EnsureUmbracoContext();
+            using var context = _umbracoContextFactory.EnsureUmbracoContext();
 
             if (context.UmbracoContext.PublishedRequest?.Domain != null)
                 return context.UmbracoContext.PublishedRequest.Domain.ContentId;
@@ -81,14 +81,14 @@ public class SolrorenContentService : ISolrorenContentService
     IPublishedContent? GetHomeFromCurrentPage()
     {
         using var scope = _scopeProvider.CreateScope();
-        using var context = _umbracoContext.EnsureUmbracoContext();
+        using var context = _umbracoContextFactory.EnsureUmbracoContext();
 
-        var currentLocationContext = context.UmbracoContext.PublishedRequest?.PublishedContent;
+        var currentPage = context.UmbracoContext.PublishedRequest?.PublishedContent;
 
-        if (currentLocationContext == null)
+        if (currentPage == null)
             return null;
 
-        var root = currentLocationContext
+        var root = currentPage
             .AncestorsOrSelf()
             .FirstOrDefault(x => x.ContentType.Alias.ToLowerInvariant().Contains("site"));
 
@@ -114,7 +114,7 @@ public class SolrorenContentService : ISolrorenContentService
                 return home.Key;
 
             using var scope = _scopeProvider.CreateScope();
-            using var context = _umbracoContext.EnsureUmbracoContext();
+            using var context = _umbracoContextFactory.EnsureUmbracoContext();
 
             var homeGuid = Guid.Empty;
 
@@ -162,7 +162,7 @@ public class SolrorenContentService : ISolrorenContentService
     {
         using var scope = _scopeProvider.CreateScope();
 
-        using (var context = _umbracoContext.EnsureUmbracoContext())
+        using (var context = _umbracoContextFactory.EnsureUmbracoContext())
         {
             var home = context.UmbracoContext.Content?.GetById(GetHomeId());
 
@@ -177,7 +177,7 @@ public class SolrorenContentService : ISolrorenContentService
     {
         using var scope = _scopeProvider.CreateScope();
 
-        using (var context = _umbracoContext.EnsureUmbracoContext())
+        using (var context = _umbracoContextFactory.EnsureUmbracoContext())
         {
             return context.UmbracoContext.Content?.GetById(nodeId) as T;
         }
@@ -187,7 +187,7 @@ public class SolrorenContentService : ISolrorenContentService
     {
         using var scope = _scopeProvider.CreateScope();
 
-        using (var context = _umbracoContext.EnsureUmbracoContext())
+        using (var context = _umbracoContextFactory.EnsureUmbracoContext())
         {
             return context.UmbracoContext.Content?.GetById(nodeGuid) as T;
         }
@@ -222,7 +222,7 @@ public class SolrorenContentService : ISolrorenContentService
         
         using var scope = _scopeProvider.CreateScope();
 
-        using var context = _umbracoContext.EnsureUmbracoContext();
+        using var context = _umbracoContextFactory.EnsureUmbracoContext();
         return context.UmbracoContext.Content.GetByRoute(routePath) as T;           
     }
 
@@ -232,13 +232,13 @@ public class SolrorenContentService : ISolrorenContentService
         
         using var scope = _scopeProvider.CreateScope();
 
-        using var context = _umbracoContext.EnsureUmbracoContext();
+        using var context = _umbracoContextFactory.EnsureUmbracoContext();
         return home?.FirstChildOfType("error404") as T;
     }
 
     public T? GetGlobalLibrary<T>() where T : class, IPublishedContent
     {
-        using var umbracoContextReference = _umbracoContext.EnsureUmbracoContext();
+        using var umbracoContextReference = _umbracoContextFactory.EnsureUmbracoContext();
 
         if (typeof(T).Name == "GlobalLibrary")
             return umbracoContextReference.UmbracoContext?.Content?.GetAtRoot().FirstOrDefault(x => x.ContentType.Alias == "globalLibrary") as T;
@@ -258,7 +258,7 @@ public class SolrorenContentService : ISolrorenContentService
 
     public T? GetGlobalSettings<T>() where T : class, IPublishedContent
     {
-        using var umbracoContextReference = _umbracoContext.EnsureUmbracoContext();
+        using var umbracoContextReference = _umbracoContextFactory.EnsureUmbracoContext();
 
         if (typeof(T).Name == "GlobalSettings")
             return umbracoContextReference.UmbracoContext?.Content?.GetAtRoot().FirstOrDefault(x => x.ContentType.Alias == "globalSettings") as T;

@@ -52,7 +52,7 @@ public class HtmlInjectorViewComponent : ViewComponent
         using UmbracoContextReference contextReference = _umbracoContextFactory.EnsureUmbracoContext();
         
         IPublishedContent? page = contextReference.UmbracoContext.PublishedRequest?.PublishedContent;
-        IPublishedContent? site = _contentService.GetSite<IPublishedContent>()?.FirstChild(x => x.ContentType.Alias.ToLowerInvariant().Contains("settings"))
+        IPublishedContent? siteHtmlInjection = _contentService.GetSite<IPublishedContent>()?.FirstChild(x => x.ContentType.Alias.ToLowerInvariant().Contains("settings"))
             ?.FirstChild(x => x.IsDocumentType("htmlInjection"));
         string htmlView = "headHtml";
 
@@ -67,16 +67,15 @@ public class HtmlInjectorViewComponent : ViewComponent
             htmlView = "bodyEndHtml";
         }
 
-        if (site is not null)
+        if (siteHtmlInjection is not null)
         {
-            if (site.HasValue(htmlView))
+            if (siteHtmlInjection.HasValue(htmlView))
             {
-                var items2 = site.Value<BlockListModel>(htmlView);
+                var siteItems = siteHtmlInjection.Value<BlockListModel>(htmlView);
 
-                if (items2?.Any() == true)
+                if (siteItems?.Any() == true)
                 {
-                    var items2Elements = items2.Select(x => x.Content);
-                    elements.AddRange(items2Elements);
+                    elements.AddRange(siteItems.Select(x => x.Content));
                 }
             }
         }
@@ -85,12 +84,11 @@ public class HtmlInjectorViewComponent : ViewComponent
         {
             if (page.HasValue(htmlView))
             {
-                var items = page.Value<BlockListModel>(htmlView);
+                var pageItems = page.Value<BlockListModel>(htmlView);
 
-                if (items?.Any() == true)
+                if (pageItems?.Any() == true)
                 {
-                    var itemsElements = items.Select(x => x.Content);
-                    elements.AddRange(itemsElements);
+                    elements.AddRange(pageItems.Select(x => x.Content));
                 }
             }
         }

@@ -37,9 +37,8 @@ public class NestedContentViewComponent : ViewComponent
             foreach (var item in listItems)
             {
                 Type type = item.GetType();
-                var typeConverted = Convert.ChangeType(item, type);
                 var typeViewName = "_" + type.Name.Replace("ViewModel", string.Empty) + ".cshtml";
-                model.Add(new NestedContentItemModel { Model = typeConverted, ViewName = typeViewName, ViewPath = viewPath });
+                model.Add(new NestedContentItemModel { Model = item, ViewName = typeViewName, ViewPath = viewPath });
             }
         }
 

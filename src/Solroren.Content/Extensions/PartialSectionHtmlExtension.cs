@@ -24,11 +24,11 @@ public static class PartialSectionHtmlExtension
     /// <returns>The HTML helper.</returns>
     public static IHtmlHelper PartialSection(this IHtmlHelper htmlHelper, string name, Func<object, HelperResult> template)
     {
-        var containsKey = $"_solroren_partial_section_{name}_{GetHash(GetString(template(null)))}";
+        var sectionKey = $"_solroren_partial_section_{name}_{GetHash(GetString(template(null)))}";
 
-        if (!htmlHelper.ViewContext.HttpContext.Items.ContainsKey(containsKey))
+        if (!htmlHelper.ViewContext.HttpContext.Items.ContainsKey(sectionKey))
         {
-            htmlHelper.ViewContext.HttpContext.Items[containsKey] = template;
+            htmlHelper.ViewContext.HttpContext.Items[sectionKey] = template;
         }
 
         return default;

@@ -29,7 +29,7 @@ public class Error404ContentFinder : IContentLastChanceFinder
     }
 
     /// <summary>
-    /// /Tries to find and assign an Umbraco document to a <c>PublishedRequest</c>.
+    /// Tries to find and assign an Umbraco document to a <c>PublishedRequest</c>.
     /// </summary>
     /// <param name="request">The <c>PublishedRequest</c>.</param>
     /// <returns>A value indicating whether an Umbraco document was found and assigned.</returns>
